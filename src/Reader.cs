@@ -1,0 +1,10 @@
+using FileSquirrel.Logic.XSD;
+
+namespace FileSquirrel.Logic
+{
+    public static class Reader
+    {
+        public static LibraryDataSet GlobalLibrary = new LibraryDataSet();
+        public static LibraryDataSet GlobalRequestLibrary = new LibraryDataSet();
+    }
+}
