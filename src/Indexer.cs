@@ -101,7 +101,7 @@ namespace FileSquirrel.Logic
                         GenericFileLib(FI, ref file, Category);
                         var MI = new MediaInfo();
                         MI.Open(FI.Path);
-                        file.Resolution = String.Format("{0}x{1}", MI.Get(StreamKind.Video, 0, "Height"), MI.Get(StreamKind.Video, 0, "Width"));
+                        file.Resolution = String.Format("{0}x{1}", MI.Get(StreamKind.Video, 0, "Width"), MI.Get(StreamKind.Video, 0, "Height"));
                         var dur = 0.0;
                         // Duration is set only when MediaInfo returns a number, read as
                         // milliseconds; otherwise it stays unset.

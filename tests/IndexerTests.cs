@@ -45,7 +45,7 @@ namespace FileSquirrel.Logic.Tests
 
             var files = Index()._Files.ToDictionary(f => f.Name);
 
-            Assert.Equal("24x32", files["clip"].Resolution);
+            Assert.Equal("32x24", files["clip"].Resolution);
             Assert.InRange(files["clip"].Duration.TotalSeconds, 1.5, 3.5);
             var episode = files["The.Big.Show.S01E02.720p"];
             Assert.Equal(new object[] { "The Big Show", 1, 2 }, new object[] { episode.Show, episode.Season, episode.EpisodeNr });
