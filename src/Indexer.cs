@@ -39,8 +39,8 @@ namespace FileSquirrel.Logic
 
                                     foreach (var ext in exts)
                                     {
-                                        var x = FastDirectoryEnumerator.GetFiles(d.FullName, String.Format("*.{0}", ext), SearchOption.AllDirectories);
-                                        ProcessFiles(x, cat.Name);
+                                        var files = FastDirectoryEnumerator.GetFiles(d.FullName, String.Format("*.{0}", ext), SearchOption.AllDirectories);
+                                        ProcessFiles(files, cat.Name);
                                     }
                                 }
                             });
